@@ -56,14 +56,14 @@ namespace DalsaZa.Tests
         }
 
         [Fact]
-        public void MailIsSentWhereTheDeviceCanAndOtherwiseOnlyAlerted()
+        public void MailIsSentWhereTheDeviceCanAndOtherwiseOffersWebmail()
         {
             var sent = Run("", "mailIcon");
             Environment.SetEnvironmentVariable("DEVICE_NO_MAIL", "1");
             string refused;
             try
             {
-                refused = Run("OK\n", "mailIcon");
+                refused = Run("OK\nOkay\n", "mailIcon");
             }
             finally
             {
@@ -74,7 +74,8 @@ namespace DalsaZa.Tests
             Assert.DoesNotContain("Alert", sent);
             Assert.Contains("ButtonID=6\n", sent);
             Assert.DoesNotContain("E-mail to", refused);
-            Assert.Equal(new[] { "Alert: Oops! / Something went wrong. Please try again. [OK]" }, refused.Split('\n').Where(l => l.StartsWith("Alert")));
+            Assert.Equal(new[] { "Alert: Oops! / Something went wrong. Please try again. [OK]", "Alert: Oops! / It looks like you don't have any usable email apps installed. We'll open up your web-browser instead. [Okay] [No Thanks]" }, refused.Split('\n').Where(l => l.StartsWith("Alert")));
+            Assert.Contains("Opened https://gmail.com/\n", refused);
             Assert.Contains("ButtonID=6\n", refused);
         }
 

@@ -229,7 +229,7 @@ namespace DalsaZa.View
 			await mailIcon.ScaleTo(1.5, 75);
 			await mailIcon.ScaleTo(1, 50);
 
-			// Only an exception from the messaging plugin reaches the catch and triggers the
+			// An exception from the messaging plugin, or no mail client able to send, triggers the
 			// webmail fallback.
 			try 
 			{
@@ -251,18 +251,17 @@ namespace DalsaZa.View
 				}
 				else
 				{
-					// When no mail client can send, only this alert is shown; openSucceeded is
-					// still set true below, so the fallback is not offered.
+					// When no mail client can send, this alert is shown and then the fallback.
 					await DisplayAlert("Oops!", "Something went wrong. Please try again.", "OK");
 				}
-				openSucceeded = true;
+				openSucceeded = emailMessenger.CanSendEmail;
 			}
 			catch
 			{
 				openSucceeded = false;
 			}
 
-			// The fallback runs only after a thrown exception, and the user can decline it with
+			// The fallback runs when no e-mail could be written, and the user can decline it with
 			// "No Thanks".
 			if(!openSucceeded)
 			{
